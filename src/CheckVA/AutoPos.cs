@@ -13,7 +13,7 @@ namespace CheckVA
         /// </summary>
         public string CheckAutoPos(string no, string username, string product, string qty, string proxy)
         {
-            if (!IsConnectNetwork(""))
+            if (!IsConnectNetwork(proxy))
             {
                 return string.Format("<xml><code>{0}</code><msg>{1}</msg></xml>",
                     "0",
